@@ -72,6 +72,7 @@ namespace KGnAniveBD
             g_valueA = valueA;
             g_valueB = valueB;
             com = new KactusDiscovery.ServiceWrapper<IKGnAniveWCF>(valueA, valueB).Channel;
+            ((IClientChannel)com).Faulted += OnChannelFaulted;
         }
 
         /// <summary>
