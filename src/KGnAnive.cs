@@ -1,11 +1,5 @@
 using System;
-using System.ComponentModel.Design;
-using System.Linq;
 using System.ServiceModel;
-using System.ServiceModel.Configuration;
-using System.ServiceModel.Channels;
-using System.ServiceModel.Dispatcher;
-using System.ServiceModel.Description;
 using System.Runtime.InteropServices;
 using Midas;
 using KGnAniveBD.ServiceReference;
