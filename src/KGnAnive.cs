@@ -50,9 +50,7 @@ namespace KGnAniveBD
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            Int32 intRes;
-            intRes = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
-            if (intRes != 0)
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
                 throw new COMException(g_Txterror);
         }
 
@@ -363,11 +361,9 @@ namespace KGnAniveBD
         {
             try
             {
-                Object[] arData_in;
                 Object[] arData_out;
                 g_data_in = p_data_in;
-                arData_in = (Object[])p_data_in;
-                int intValue = com.ProgramLogin(arData_in, out arData_out, out p_txtError);
+                int intValue = com.ProgramLogin((Object[])p_data_in, out arData_out, out p_txtError);
                 p_data_out = arData_out;
                 return intValue;
             }
@@ -444,8 +440,7 @@ namespace KGnAniveBD
         {
             try
             {
-                System.DateTime sysDate = com.BuscarFechaServidor();
-                return sysDate;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException e)
             {
@@ -454,8 +449,7 @@ namespace KGnAniveBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                System.DateTime sysDate = com.BuscarFechaServidor();
-                return sysDate;
+                return com.BuscarFechaServidor();
             }
             catch (TimeoutException e)
             {
@@ -518,10 +512,8 @@ namespace KGnAniveBD
         {
             try
             {
-                Object[] arData_in;
                 Object[] arData_out;
-                arData_in = (Object[])pArrPrograma;
-                com.BuscarPathProgramaArreglo(arData_in,
+                com.BuscarPathProgramaArreglo((Object[])pArrPrograma,
                                               pStParams,
                                               pStTipUsua,
                                               pStCodUsua,
@@ -535,10 +527,8 @@ namespace KGnAniveBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                Object[] arData_in;
                 Object[] arData_out;
-                arData_in = (Object[])pArrPrograma;
-                com.BuscarPathProgramaArreglo(arData_in,
+                com.BuscarPathProgramaArreglo((Object[])pArrPrograma,
                                               pStParams,
                                               pStTipUsua,
                                               pStCodUsua,
@@ -566,11 +556,7 @@ namespace KGnAniveBD
         {
             try
             {
-                Object[] arData_in;
-                int intValue;
-                arData_in = (Object[])pDataIN;
-                intValue = com.GenerarRMT(arData_in);
-                return intValue;
+                return com.GenerarRMT((Object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -579,11 +565,7 @@ namespace KGnAniveBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                Object[] arData_in;
-                int intValue;
-                arData_in = (Object[])pDataIN;
-                intValue = com.GenerarRMT(arData_in);
-                return intValue;
+                return com.GenerarRMT((Object[])pDataIN);
             }
             catch (TimeoutException e)
             {
@@ -603,9 +585,7 @@ namespace KGnAniveBD
         {
             try
             {
-                Object[] arData_in;
-                arData_in = (Object[])pDataIN;
-                com.AsignaEmpresa(arData_in);
+                com.AsignaEmpresa((Object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -614,9 +594,7 @@ namespace KGnAniveBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                Object[] arData_in;
-                arData_in = (Object[])pDataIN;
-                com.AsignaEmpresa(arData_in);
+                com.AsignaEmpresa((Object[])pDataIN);
             }
             catch (TimeoutException e)
             {
@@ -644,10 +622,8 @@ namespace KGnAniveBD
         {
             try
             {
-                Object[] arData_in;
                 Object[] arData_out;
-                arData_in = (Object[])pDataIN;
-                int intValue = com.EjecutarSQL(arData_in, out arData_out, out pStError);
+                int intValue = com.EjecutarSQL((Object[])pDataIN, out arData_out, out pStError);
                 pDataOUT = arData_out;
                 return intValue;
             }
@@ -658,10 +634,8 @@ namespace KGnAniveBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                Object[] arData_in;
                 Object[] arData_out;
-                arData_in = (Object[])pDataIN;
-                int intValue = com.EjecutarSQL(arData_in, out arData_out, out pStError);
+                int intValue = com.EjecutarSQL((Object[])pDataIN, out arData_out, out pStError);
                 pDataOUT = arData_out;
                 return intValue;
             }
