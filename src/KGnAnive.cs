@@ -32,11 +32,11 @@ namespace KGnAniveBD
         /// <summary>
         /// The address to be used e.g. http://localhost:80
         /// </summary>
-        private String g_valueA;
+        private String g_address;
         /// <summary>
         /// The port to be used e.g. :8732/KGnAniv/KGnAniveBD/KGnAniveWCF
         /// </summary>
-        private String g_valueB;
+        private String g_port;
         private string Message = "Su Sesión ha expirado, por favor ingrese nuevamente";
         /// <summary>
         /// The Class constructor, it has no params
@@ -49,7 +49,7 @@ namespace KGnAniveBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_address, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
                 throw new COMException(g_Txterror);
         }
@@ -61,8 +61,8 @@ namespace KGnAniveBD
         /// <Param name="valueB">The port e.g. :8732/KGnAniv/KGnAniveBD/KGnAniveWCF</param>
         public void Set_Appserver(String valueA, String valueB) 
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_address = valueA;
+            g_port = valueB;
             com = new KactusDiscovery.ServiceWrapper<IKGnAniveWCF>(valueA, valueB).Channel;
             ((IClientChannel)com).Faulted += OnChannelFaulted;
         }

@@ -18,14 +18,14 @@ namespace KactusDiscovery
         public T Channel { get; private set; }
 
         /// <summary>
-        /// Creates the channel to the address valueA + valueB
+        /// Creates the channel to the address + port
         /// </summary>
-        /// <param name="valueA">The address e.g. net.tcp://localhost</param>
-        /// <param name="valueB">The port e.g. :8732/KGnAniv/KGnAniveBD/KGnAniveWCF</param>
-        public ServiceWrapper(String valueA, String valueB)
+        /// <param name="address">The address e.g. net.tcp://localhost</param>
+        /// <param name="port">The port e.g. :8732/KGnAniv/KGnAniveBD/KGnAniveWCF</param>
+        public ServiceWrapper(String address, String port)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None)
-                                                             , new EndpointAddress(valueA + valueB));
+                                                             , new EndpointAddress(address + port));
             KnownTypesBehavior.AddTo(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
